@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Data;
+using InovarMais.Core;
+namespace selneLor
+{
+    public class ProfessorDisciplinaRegular
+    {
+        public List<string> GetCSV(int anoLetivo)
+        {
+            DataTable dt = SQL.Q(Shared.BdItem.Regular, GetSQL(anoLetivo), SQL.EmptyParam);
+
+
+            if (dt.Rows.Count == 0)
+            {
+                return new List<string>();
+            }
+            else
+            {
+                return Utils.CriaCVS2(dt);
+            }
+        }
+
+        private String GetSQL(int anoLetivo)
+        {
+            string sql = $@"
+select distinct FK_Professor 'ERPPK_PROF', 'REG_' + cast(PK_Turma as varchar)'COD_TURMA', 'REG_' + cast(FK_Disciplina as varchar) 'COD_DISCIPLINA',
+d.NomeExtenso 'NOME_DISCIPLINA'
+from m_turma
+join m_ofertacurricular on pk_turma =FK_Turma
+join M_OfertaTurno on PK_OfertaCurricular = FK_OfertaCurricular
+join M_OfertaProfessor on PK_OfertaTurno = FK_OfertaTurno
+join C_MatrizCurricular on FK_MatrizCurricular =  PK_MatrizCurricular
+join C_Disciplina d on fk_Disciplina = pk_disciplina
+where AnoLectivo = {anoLetivo}";
+
+            return sql;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace selneLor
+{
+    public class Situacao
+    {
+        public int Codigo { get; set; }
+        public string Descricao { get; set; }
+    }
+}
