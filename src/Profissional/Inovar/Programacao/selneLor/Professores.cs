@@ -1,5 +1,4 @@
 using InovarMais.Core;
-using InovarMais.Core.Application;
 using InovarMais.Core.Shared;
 using System;
 using System.Collections.Generic;
