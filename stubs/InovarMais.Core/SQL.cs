@@ -65,7 +65,7 @@ namespace InovarMais.Core
                 }
                 using (var comando = ligacao.CreateCommand())
                 {
-                    comando.CommandText = ParaSQLite(sql);
+                    comando.CommandText = QualificaOn(ligacao, ParaSQLite(sql));
                     comando.Parameters.AddRange(parametros);
                     using (var leitor = comando.ExecuteReader())
                     {
@@ -121,6 +121,36 @@ namespace InovarMais.Core
             sql = Regex.Replace(sql, @"(\bon\s+[\w.]+\s*=\s*[\w.]+\s+)on\b", "$1and", RegexOptions.IgnoreCase);
             return Regex.Replace(sql, @"(\+\s*)?('(?:[^']|'')*')(\s*\+)?",
                 m => (m.Groups[1].Success ? "|| " : "") + m.Groups[2].Value + (m.Groups[3].Success ? " ||" : ""));
+        }
+
+        // No SQL Server, uma coluna sem tabela num "on" procura-se só nas tabelas juntas até aí; no SQLite, em todas.
+        private static string QualificaOn(SqliteConnection ligacao, string sql)
+        {
+            var semTexto = Regex.Replace(sql, "'(?:[^']|'')*'", m => new string(' ', m.Length));
+            Func<int, int> nivel = p => semTexto.Take(p).Count(c => c == '(') - semTexto.Take(p).Count(c => c == ')');
+            var tabelas = Regex.Matches(semTexto, @"\b(from|join)\s+(?:(\w+)\.)?\[?(\w+)\]?(?:\s+(?:as\s+)?(?!(?:on|join|inner|left|right|where|group|union|limit)\b)(\w+))?", RegexOptions.IgnoreCase).Cast<Match>().ToList();
+            return Regex.Replace(sql, @"\bon\s[^()]*?(?=\b(?:inner|left|right|join|where|group|union)\b|\)|$)", on =>
+            {
+                var ambito = tabelas.Where(t => t.Index < on.Index && nivel(t.Index) == nivel(on.Index)).ToList();
+                ambito = ambito.Skip(ambito.FindLastIndex(t => t.Groups[1].Value.ToLower() == "from")).ToList();
+                return Regex.Replace(on.Value, @"(?<![.\w@])[a-z_]\w*(?![.\w(])", coluna =>
+                {
+                    var donas = ambito.Where(t => Colunas(ligacao, t).Contains(coluna.Value, StringComparer.OrdinalIgnoreCase)).ToList();
+                    return donas.Count == 1 ? (donas[0].Groups[4].Success ? donas[0].Groups[4] : donas[0].Groups[3]).Value + "." + coluna.Value : coluna.Value;
+                }, RegexOptions.IgnoreCase);
+            }, RegexOptions.IgnoreCase);
+        }
+
+        private static List<string> Colunas(SqliteConnection ligacao, Match tabela)
+        {
+            using (var comando = ligacao.CreateCommand())
+            {
+                comando.CommandText = $"select name from pragma_table_info('{tabela.Groups[3].Value}'" + (tabela.Groups[2].Success ? $", '{tabela.Groups[2].Value}')" : ")");
+                using (var leitor = comando.ExecuteReader())
+                {
+                    return Tabela(leitor).Rows.Cast<DataRow>().Select(linha => (string)linha[0]).ToList();
+                }
+            }
         }
 
         // Os inteiros vêm como Int32, como o int do SQL Server.
