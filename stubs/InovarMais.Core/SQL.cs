@@ -21,6 +21,11 @@ namespace InovarMais.Core
         private static readonly string[] Bases = { "Regular", "Profissional", "Ident", "Config", "Pessoal" };
         private static readonly Dictionary<string, string> Carregadas = new Dictionary<string, string>();
 
+        static SQL()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (origem, evento) => Carregadas.Values.ToList().ForEach(File.Delete);
+        }
+
         public static DbParameter Parameter(string nome, object valor)
         {
             return new SqliteParameter("@" + nome, valor);
