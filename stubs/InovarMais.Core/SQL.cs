@@ -134,13 +134,14 @@ namespace InovarMais.Core
             var semTexto = Regex.Replace(sql, "'(?:[^']|'')*'", m => new string(' ', m.Length));
             Func<int, int> nivel = p => semTexto.Take(p).Count(c => c == '(') - semTexto.Take(p).Count(c => c == ')');
             var tabelas = Regex.Matches(semTexto, @"\b(from|join)\s+(?:(\w+)\.)?\[?(\w+)\]?(?:\s+(?:as\s+)?(?!(?:on|join|inner|left|right|where|group|union|limit)\b)(\w+))?", RegexOptions.IgnoreCase).Cast<Match>().ToList();
+            var colunas = tabelas.ToDictionary(t => t, t => Colunas(ligacao, t));
             return Regex.Replace(sql, @"\bon\s[^()]*?(?=\b(?:inner|left|right|join|where|group|union)\b|\)|$)", on =>
             {
                 var ambito = tabelas.Where(t => t.Index < on.Index && nivel(t.Index) == nivel(on.Index)).ToList();
                 ambito = ambito.Skip(ambito.FindLastIndex(t => t.Groups[1].Value.ToLower() == "from")).ToList();
                 return Regex.Replace(on.Value, @"(?<![.\w@])[a-z_]\w*(?![.\w(])", coluna =>
                 {
-                    var donas = ambito.Where(t => Colunas(ligacao, t).Contains(coluna.Value, StringComparer.OrdinalIgnoreCase)).ToList();
+                    var donas = ambito.Where(t => colunas[t].Contains(coluna.Value, StringComparer.OrdinalIgnoreCase)).ToList();
                     return donas.Count == 1 ? (donas[0].Groups[4].Success ? donas[0].Groups[4] : donas[0].Groups[3]).Value + "." + coluna.Value : coluna.Value;
                 }, RegexOptions.IgnoreCase);
             }, RegexOptions.IgnoreCase);
