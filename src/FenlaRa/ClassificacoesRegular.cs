@@ -92,7 +92,7 @@ from " + dbAluno + @"M_Matricula M
     inner join " + dbAluno + @"M_OfertaCurricular OC on Oc.PK_OfertaCurricular = OT.FK_OfertaCurricular
     inner join " + dbAluno + @"C_MatrizCurricular MC on MC.PK_MatrizCurricular = OC.FK_MatrizCurricular
     inner join " + dbAluno + @"C_Disciplina D on D.PK_Disciplina = MC.FK_Disciplina
-    left join " + dbAluno + @"M_OfertaProfessor OP on OP.FK_OfertaTurno = OT.PK_OfertaTurno
+    left join " + dbAluno + @"M_OfertaProfessor OP on OP.FK_OfertaTurno = OT.PK_OfertaTurno and OP.FK_Professor = (select min(FK_Professor) from " + dbAluno + @"M_OfertaProfessor where FK_OfertaTurno = OT.PK_OfertaTurno)
     inner join " + dbIdent + @"D_AnoLectivo AL on t.AnoLectivo = AL.Ano
 where t.AnoLectivo = " + anoLetivo + @" and ln.Nota" + pdoLiteral + @" is not null and ln.Nota"+ pdoLiteral + @" not like '%)' and ln.Nota" + pdoLiteral + @" <> ''";
 
@@ -137,7 +137,7 @@ from M_Matricula M
     join M_OfertaCurricular OC on Oc.PK_OfertaCurricular = OT.FK_OfertaCurricular
     join C_MatrizCurricular MC on MC.PK_MatrizCurricular = OC.FK_MatrizCurricular
     join C_Disciplina D on D.PK_Disciplina = MC.FK_Disciplina
-    join M_OfertaProfessor OP on OP.FK_OfertaTurno = OT.PK_OfertaTurno
+    left join M_OfertaProfessor OP on OP.FK_OfertaTurno = OT.PK_OfertaTurno and OP.FK_Professor = (select min(FK_Professor) from M_OfertaProfessor where FK_OfertaTurno = OT.PK_OfertaTurno)
 where t.AnoLectivo = {0}";
 
             return string.Format(sql, anoLetivo);
@@ -180,7 +180,7 @@ from {0}M_Matricula M
     join {0}M_OfertaCurricular OC on Oc.PK_OfertaCurricular = OT.FK_OfertaCurricular
     join {0}C_MatrizCurricular MC on MC.PK_MatrizCurricular = OC.FK_MatrizCurricular
     join {0}C_Disciplina D on D.PK_Disciplina = MC.FK_Disciplina
-    join {0}M_OfertaProfessor OP on OP.FK_OfertaTurno = OT.PK_OfertaTurno
+    left join {0}M_OfertaProfessor OP on OP.FK_OfertaTurno = OT.PK_OfertaTurno and OP.FK_Professor = (select min(FK_Professor) from {0}M_OfertaProfessor where FK_OfertaTurno = OT.PK_OfertaTurno)
 where t.AnoLectivo = {1}";
 
             return string.Format(sql, dbAluno, anoLetivo);
@@ -221,7 +221,7 @@ from M_Matricula M
     join M_OfertaCurricular OC on Oc.PK_OfertaCurricular = OT.FK_OfertaCurricular 
     join C_MatrizCurricular MC on MC.PK_MatrizCurricular = OC.FK_MatrizCurricular 
     join C_Disciplina D on D.PK_Disciplina = MC.FK_Disciplina                     
-    join M_OfertaProfessor OP on OP.FK_OfertaTurno = OT.PK_OfertaTurno            
+    left join M_OfertaProfessor OP on OP.FK_OfertaTurno = OT.PK_OfertaTurno and OP.FK_Professor = (select min(FK_Professor) from M_OfertaProfessor where FK_OfertaTurno = OT.PK_OfertaTurno)
 where t.AnoLectivo = {0} and ISNULL(Nota_CE_1_1, 0) > 0
 
 union all
@@ -256,7 +256,7 @@ from M_Matricula M
     join M_OfertaCurricular OC on Oc.PK_OfertaCurricular = OT.FK_OfertaCurricular 
     join C_MatrizCurricular MC on MC.PK_MatrizCurricular = OC.FK_MatrizCurricular 
     join C_Disciplina D on D.PK_Disciplina = MC.FK_Disciplina                     
-    join M_OfertaProfessor OP on OP.FK_OfertaTurno = OT.PK_OfertaTurno            
+    left join M_OfertaProfessor OP on OP.FK_OfertaTurno = OT.PK_OfertaTurno and OP.FK_Professor = (select min(FK_Professor) from M_OfertaProfessor where FK_OfertaTurno = OT.PK_OfertaTurno)
 where t.AnoLectivo = {0} and ISNULL(Nota_CE_2, 0) > 0";
 
             return string.Format(sql, anoLetivo);

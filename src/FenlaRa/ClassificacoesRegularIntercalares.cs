@@ -75,7 +75,7 @@ from " + dbAluno + @"M_Matricula M
     inner join " + dbAluno + @"M_OfertaCurricular OC on Oc.PK_OfertaCurricular = OT.FK_OfertaCurricular
     inner join " + dbAluno + @"C_MatrizCurricular MC on MC.PK_MatrizCurricular = OC.FK_MatrizCurricular
     inner join " + dbAluno + @"C_Disciplina D on D.PK_Disciplina = MC.FK_Disciplina
-    left join " + dbAluno + @"M_OfertaProfessor OP on OP.FK_OfertaTurno = OT.PK_OfertaTurno
+    left join " + dbAluno + @"M_OfertaProfessor OP on OP.FK_OfertaTurno = OT.PK_OfertaTurno and OP.FK_Professor = (select min(FK_Professor) from " + dbAluno + @"M_OfertaProfessor where FK_OfertaTurno = OT.PK_OfertaTurno)
     inner join " + dbIdent + @"D_AnoLectivo AL on t.AnoLectivo = AL.Ano
 where t.AnoLectivo = " + anoLetivo + @" and ln.Nota" + pdoLiteral + @" is not null and ln.Nota"+ pdoLiteral + @" not like '%)' and ln.Nota" + pdoLiteral + @" <> ''";
 

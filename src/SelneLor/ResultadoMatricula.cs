@@ -60,7 +60,7 @@ namespace selneLor
         [Description("Situação Pendente")]
         SitPendente = 6,
         [Description("Não Admitido A Estágio")]
-        NAE = 6,
+        NAE = 12,
 
         #endregion
     }

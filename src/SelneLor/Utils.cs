@@ -80,7 +80,7 @@ namespace selneLor
                         arrLine.Add("\"" + ((DateTime)fields[i]).ToString("yyyy-MM-dd") + "\"");
                     }
                     else{
-                        arrLine.Add("\"" + fields[i].ToString().Trim() + "\"");
+                        arrLine.Add("\"" + fields[i].ToString().Trim().Replace("\"", "\"\"") + "\"");
                     }
                 }
 
@@ -114,7 +114,7 @@ namespace selneLor
                         arrLine.Add("\"" + ((DateTime)fields[i]).ToString("yyyy-MM-dd") + "\"");
                     }
                     else{
-                        arrLine.Add("\"" + fields[i].ToString().Trim() + "\"");
+                        arrLine.Add("\"" + fields[i].ToString().Trim().Replace("\"", "\"\"") + "\"");
                     }
                 }
 

@@ -99,6 +99,10 @@ namespace selneLor.Tests
 
             Assert.Equal(new[] { "REG_1", "Maria Silva", "Mãe", "F" }, Campos(Assert.Single(reg), 0, 1, 3, 4));
             Assert.Equal(new[] { "PROF_2", "Carlos Pinto", "Tio", "M" }, Campos(Assert.Single(pro), 0, 1, 3, 4));
+
+            Environment.SetEnvironmentVariable("INOVARMAIS_DATA", CopiaCom("update D_EncarregadoEducacao set FK_Naturalidade = 76 where PK_EncarregadoEducacao = 1;", "Regular.sql", "Profissional.sql"));
+            Assert.Equal(new[] { "76", "Brasileira" }, Campos(Assert.Single(Linhas(new EncarregadosEducacao(new List<int> { 1 }).GetCSV())), 6, 7));
+            Assert.Equal(new[] { "76", "Brasileira" }, Campos(Assert.Single(Linhas(new EncarregadosEducacaoPro(new List<int> { 1 }).GetCSV())), 6, 7));
         }
 
         [Fact]
@@ -129,6 +133,10 @@ namespace selneLor.Tests
             Assert.Equal(new[] { "09:00", "2", "Material" }, Campos(Linha(reg, "REG_3"), 6, 7, 8));
             Assert.Equal(new[] { "09:45", "1", "Injustificada" }, Campos(Linha(pro, "PROF_1"), 6, 7, 8));
             Assert.Equal(new[] { "11:15", "3", "Disciplinar" }, Campos(Linha(pro, "PROF_2"), 6, 7, 8));
+
+            Environment.SetEnvironmentVariable("INOVARMAIS_DATA", CopiaCom(TurnosComDoisOuNenhumProfessor, "Profissional.sql"));
+            pro = Linhas(new FaltasProfissional().GetCSV(2024));
+            Assert.Equal(new[] { "PROF_1", "PROF_2", "PROF_3" }, pro.Select(l => l[0]).OrderBy(c => c));
         }
 
         [Fact]
@@ -147,6 +155,12 @@ namespace selneLor.Tests
 
             var intercalares = Linhas(new ClassificacoesRegularIntercalares().GetCSV(2024));
             Assert.Equal(new[] { "P1I1|3", "P2I1|4" }, intercalares.Select(l => l[3] + "|" + l[12]));
+
+            Environment.SetEnvironmentVariable("INOVARMAIS_DATA", CopiaCom("insert into M_OfertaProfessor values (1, 2), (2, 2); delete from M_OfertaProfessor where FK_OfertaTurno = 3;", "Regular.sql"));
+            linhas = Linhas(new ClassificacoesRegular().GetCSV(2024));
+            Assert.Equal(new[] { "1", "", "1", "", "1", "" }, new[] { "CIF_2", "CIF_3", "CF_2", "CF_3", "1P_2", "1P_3" }.Select(k => Linha(linhas, k)[15]));
+            Assert.Equal(exames, linhas.Where(l => l[5] == "EX").Select(l => string.Join("|", Campos(l, 0, 1, 10, 12, 14))));
+            Assert.Equal(2, Linhas(new ClassificacoesRegularIntercalares().GetCSV(2024)).Count);
         }
 
         [Fact]
@@ -163,6 +177,9 @@ namespace selneLor.Tests
             var modulos = Linhas(new ClassificacoesProfissionalPorModulo().GetCSV(2024));
             Assert.Equal(new[] { "NFM_1|0801|1|14", "NFM_2|0802|2|12", "NFM_3|0803|3|15" },
                 modulos.Select(l => string.Join("|", Campos(l, 0, 6, 9, 10))));
+
+            Environment.SetEnvironmentVariable("INOVARMAIS_DATA", CopiaCom(TurnosComDoisOuNenhumProfessor, "Profissional.sql"));
+            Assert.Equal(new[] { "14", "2" }, Campos(Linha(Linhas(new ClassificacoesProfissional().GetCSV(2024)), "NF_1"), 12, 15));
         }
 
         [Fact]
@@ -181,6 +198,11 @@ namespace selneLor.Tests
             Assert.Equal(new[] { "5|PROF_1|1|1P", "5|PROF_1|2|2P", "5|PROF_1|1|3P" },
                 Linhas(new AssiduidadeRelativaProfissional().GetCSV(2024)).Select(l => string.Join("|", Campos(l, 0, 1, 5, 6))));
         }
+
+        // O turno 1 (professores 1 e 2) passa a ter nota final e uma falta; o turno 3 fica sem professor.
+        private const string TurnosComDoisOuNenhumProfessor = @"update M_LinhaMatricula set ClassificacaoFinal = 14 where PK_LinhaMatricula = 1;
+insert into M_LinhaMatriculaFalta values (3, 1, '2024-10-20'); insert into M_TempoTipoFalta values (3, 1, 1);
+delete from M_ProfessorTurno where FK_OfertaTurno = 3;";
 
         private static List<string[]> Linhas(string csv)
         {
@@ -208,6 +230,16 @@ namespace selneLor.Tests
             foreach (var ficheiro in Directory.GetFiles(Dados, "*.sql").Where(f => Path.GetFileName(f) != script))
             {
                 File.Copy(ficheiro, Path.Combine(pasta, Path.GetFileName(ficheiro)));
+            }
+            return pasta;
+        }
+
+        private static string CopiaCom(string sql, params string[] scripts)
+        {
+            var pasta = CopiaSem(null);
+            foreach (var script in scripts)
+            {
+                File.AppendAllText(Path.Combine(pasta, script), Environment.NewLine + sql);
             }
             return pasta;
         }

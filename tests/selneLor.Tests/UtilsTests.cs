@@ -43,6 +43,7 @@ namespace selneLor.Tests
             Assert.Equal(10, Utils.CalculaSituacao("não aprovado", 16).Codigo);
             AssertSituacao(1, "Transita", Utils.CalculaSituacao("aprovado", 11));
             AssertSituacao(2, "Não Transita", Utils.CalculaSituacao("não aprovado", 11));
+            AssertSituacao(12, "Não Admitido A Estágio", Utils.CalculaSituacao("não admitido a estágio", 11));
             AssertSituacao(5, "N/A", Utils.CalculaSituacao("N/A", 13));
             AssertSituacao(5, "N/A", Utils.CalculaSituacao("N/A", 16));
         }

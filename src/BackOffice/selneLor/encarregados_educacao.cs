@@ -59,7 +59,7 @@ SELECT
     isnull(SE.SituacaoEmp, 'SEM DADOS') 'NOME_STATUS_EMPREGO_EE' 
 FROM {baseADatosReg}D_EncarregadoEducacao  
     LEFT JOIN {baseADatosReg}U_Parentesco P on P.PK_Parentesco = Tipo 
-    LEFT JOIN {baseADatosProf}Nacionalidade_MISI N ON PK_NacionalidadeMISI = FK_Nacionalidade 
+    LEFT JOIN {baseADatosProf}Nacionalidade_MISI N ON PK_NacionalidadeMISI = FK_Naturalidade 
     LEFT JOIN {baseADatosProf}T_CODIGOS_POSTAIS CP ON cp.ID = FK_CodigoPostal 
     LEFT JOIN {baseADatosProf}FormacaoAcademica_MISI FA ON FA.PK_FormacaoAcademicaMISI  = FK_FormacaoProfissional 
     LEFT JOIN {baseADatosProf}Profissao_MISI PF ON PF.PK_ProfissaoMISI = FK_Profissao 

@@ -68,7 +68,7 @@ from {baseADatosVoc}M_LinhaMatriculaFalta
     join {baseADatosVoc}C_MatrizCurricular on PK_MatrizCurricular = FK_MatrizCurricular 
     join {baseADatosVoc}M_Turma T on OC.FK_Turma = PK_Turma 
     join {baseADatosVoc}C_Disciplina D on PK_Disciplina = FK_Disciplina  
-    join {baseADatosVoc}M_ProfessorTurno PT on PK_OfertaTurno = PT.FK_OfertaTurno
+    left join {baseADatosVoc}M_ProfessorTurno PT on PK_OfertaTurno = PT.FK_OfertaTurno and PT.FK_Professor = (select top 1 FK_Professor from {baseADatosVoc}M_ProfessorTurno where FK_OfertaTurno = PK_OfertaTurno and Inicio <= DataFalta order by Inicio desc)
 where AnoLectivo = {ano} ";
 
             return sql;

@@ -77,7 +77,7 @@ from {this.dbProf}M_Matricula M
     join {this.dbProf}C_DistribuicaoCurricular DC on OC.FK_DistribuicaoCurricular = PK_DistribuicaoCurricular 
     join {this.dbProf}C_MatrizCurricular MC on MC.PK_MatrizCurricular = DC.FK_MatrizCurricular  
     join {this.dbProf}C_Disciplina D on D.PK_Disciplina = MC.FK_Disciplina  
-    left join {this.dbProf}M_ProfessorTurno PT on PT.FK_OfertaTurno = OT.PK_OfertaTurno
+    left join {this.dbProf}M_ProfessorTurno PT on PT.FK_OfertaTurno = OT.PK_OfertaTurno and PT.FK_Professor = (select top 1 FK_Professor from {this.dbProf}M_ProfessorTurno where FK_OfertaTurno = OT.PK_OfertaTurno order by Inicio desc)
     join (
         select FK_Disciplina, fk_aluno, min(PK_LinhaMatricula) pk_linhamatricula
         from {this.dbProf}M_Matricula M  
