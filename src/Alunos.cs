@@ -14,7 +14,7 @@ namespace selneLor
             this.strIds = Utils.BuildIn(lPkAlunos);
         }
 
-        public string GetCVS()
+        public string GetCSV()
         {
             DataTable dg = SQL.Q(Shared.BdItem.AlunosCore, GetSQL(), SQL.EmptyParam);
 

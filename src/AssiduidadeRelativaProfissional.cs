@@ -20,7 +20,7 @@ namespace selneLor
                 return new List<string>();
             }
 
-            return Utils.CriaCVS2(dg, -1);
+            return Utils.CriaCSV2(dg, -1);
         }
 
         private string GetSQL(int anoLetivo)

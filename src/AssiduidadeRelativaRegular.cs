@@ -16,7 +16,7 @@ namespace selneLor
                 return new List<string>();
             }
 
-            return Utils.CriaCVS2(dg, -1);
+            return Utils.CriaCSV2(dg, -1);
         }
 
         public string GetSQL(int anoLetivo)

@@ -35,7 +35,7 @@ namespace selneLor
                     row["HORA_FALTA"] = CalculaTempo(iTempo);
                 }
 
-                return Utils.CriaCVS2(dt, 0);
+                return Utils.CriaCSV2(dt, 0);
             }
             else
             {

@@ -24,7 +24,7 @@ namespace selneLor
                     row["NOME_TIPO_FALTA"] = nomeTipoTalta;
                 }
 
-                return Utils.CriaCVS2(dt, 0);
+                return Utils.CriaCSV2(dt, 0);
             }
             else
             {

@@ -30,7 +30,7 @@ namespace selneLor
 
             //Alunos
             Alunos alunos = new Alunos(lAlunos.Distinct().ToList());
-            fenlaraResult.Alunos = alunos.GetCVS();
+            fenlaraResult.Alunos = alunos.GetCSV();
 
             //EE
             EncarregadosEducacao ee = new EncarregadosEducacao(lPKEE1);

@@ -23,7 +23,7 @@ namespace selneLor
             }
             else
             {
-                return Utils.CriaCVS2(dt);
+                return Utils.CriaCSV2(dt);
             }
         }
 

@@ -94,7 +94,7 @@ namespace selneLor
             return sb.ToString();
         }
 
-        public static List<String> CriaCVS2(DataTable dt, int ind = 0)
+        public static List<String> CriaCSV2(DataTable dt, int ind = 0)
         {
             List<String> lstCSV = new List<string>();
             if(dt.Rows.Count == 0){
@@ -171,7 +171,7 @@ namespace selneLor
                 {
                     return new List<String>();
                 }
-                return CriaCVS2(dt);
+                return CriaCSV2(dt);
             }
             catch {
                 return new List<String>();

@@ -73,7 +73,7 @@ namespace selneLor.Tests
         [Fact]
         public void Alunos_SoOsIdsDados_EPassaPeloDataTransformer()
         {
-            Assert.Equal(new[] { "1", "5" }, Linhas(new Alunos(new List<int> { 5, 1 }).GetCVS()).Select(l => l[0]));
+            Assert.Equal(new[] { "1", "5" }, Linhas(new Alunos(new List<int> { 5, 1 }).GetCSV()).Select(l => l[0]));
 
             string nome = null;
             int linhasRecebidas = 0;
@@ -86,7 +86,7 @@ namespace selneLor.Tests
                 t.Rows.Add("transformado");
                 return t;
             };
-            Assert.Equal("\"transformado\"" + Environment.NewLine, new Alunos(new List<int> { 2, 3, 4 }).GetCVS());
+            Assert.Equal("\"transformado\"" + Environment.NewLine, new Alunos(new List<int> { 2, 3, 4 }).GetCSV());
             Assert.Equal("Alunos", nome);
             Assert.Equal(3, linhasRecebidas);
         }

@@ -53,14 +53,14 @@ namespace selneLor.Tests
         {
             Config.AddHeadersToCSV = true;
             Assert.Equal("", Utils.CriaCSV(Tabela(false)));
-            Assert.Empty(Utils.CriaCVS2(Tabela(false)));
+            Assert.Empty(Utils.CriaCSV2(Tabela(false)));
 
             Assert.Equal(Linhas("\"A\",\"B\",\"C\"", "\"1\",\"2024-09-10\",\"x\""), Utils.CriaCSV(Tabela(true), 1));
-            Assert.Equal(new List<string> { "\"A\",\"B\"", "\"1\",\"2024-09-10\"" }, Utils.CriaCVS2(Tabela(true), 1));
+            Assert.Equal(new List<string> { "\"A\",\"B\"", "\"1\",\"2024-09-10\"" }, Utils.CriaCSV2(Tabela(true), 1));
 
             Config.AddHeadersToCSV = false;
             Assert.Equal(Linhas("\"1\",\"2024-09-10\",\"x\",\"y\""), Utils.CriaCSV(Tabela(true)));
-            Assert.Equal(new List<string> { "\"1\",\"2024-09-10\",\"x\"" }, Utils.CriaCVS2(Tabela(true)));
+            Assert.Equal(new List<string> { "\"1\",\"2024-09-10\",\"x\"" }, Utils.CriaCSV2(Tabela(true)));
         }
 
         [Fact]
