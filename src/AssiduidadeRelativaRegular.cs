@@ -22,7 +22,7 @@ namespace selneLor
         public string GetSQL(int anoLetivo)
         {
             string dbRegular = SQL.GetBdName(Shared.BdItem.AlunosRegular) + ".dbo.";
-            string dbProf = SQL.GetBdName(Shared.BdItem.AlunosCore) + ".dbo.";
+            string dbIdent = SQL.GetBdName(Shared.BdItem.AlunosCore) + ".dbo.";
             return $@"
 SELECT DISTINCT M.FK_Aluno 'ERPPK_ALUNO', 'REG_' + CAST(OC.FK_Turma AS VARCHAR) 'COD_TURMA', 'REG_' + cast(MC.FK_Disciplina as varchar) 'COD_DISCIPLINA', OT.Numero 'Turno', tm.AnoLectivo, PS.Total 'AulasDadas', '1P' 'PeriodoLetivo' 
 FROM {dbRegular}M_Matricula M 
@@ -35,7 +35,7 @@ FROM {dbRegular}M_Matricula M
         SELECT FK_OfertaTurno, FK_Turma, FK_Disciplina, COUNT(PK_ProfessorSumario) Total 
         FROM {dbRegular}P_ProfessorSumario PS 
             JOIN {dbRegular}M_Turma T ON T.PK_Turma = PS.FK_Turma 
-            JOIN {dbProf}D_AnoLectivo AN on AN.Ano = T.AnoLectivo
+            JOIN {dbIdent}D_AnoLectivo AN on AN.Ano = T.AnoLectivo
         WHERE T.AnoLectivo = {anoLetivo} AND PS.DataSumario <= AN.P1DataFim
         GROUP BY FK_Turma, FK_OfertaTurno, FK_Disciplina) as PS 
     ON PS.FK_Disciplina = MC.FK_Disciplina and ps.FK_Turma = OC.FK_Turma and ps.FK_OfertaTurno = OT.PK_OfertaTurno 
@@ -53,7 +53,7 @@ FROM {dbRegular}M_Matricula M
         SELECT FK_OfertaTurno, FK_Turma, FK_Disciplina, COUNT(PK_ProfessorSumario) Total 
         FROM {dbRegular}P_ProfessorSumario PS 
             JOIN {dbRegular}M_Turma T ON T.PK_Turma = PS.FK_Turma 
-            JOIN {dbProf}D_AnoLectivo AN on AN.Ano = T.AnoLectivo
+            JOIN {dbIdent}D_AnoLectivo AN on AN.Ano = T.AnoLectivo
         WHERE T.AnoLectivo = {anoLetivo} AND (PS.DataSumario >= AN.P2DataInicio AND PS.DataSumario <= AN.P2DataFim)
         GROUP BY FK_Turma, FK_OfertaTurno, FK_Disciplina) as PS 
     ON PS.FK_Disciplina = MC.FK_Disciplina and ps.FK_Turma = OC.FK_Turma and ps.FK_OfertaTurno = OT.PK_OfertaTurno
@@ -71,7 +71,7 @@ FROM {dbRegular}M_Matricula M
         SELECT FK_OfertaTurno, FK_Turma, FK_Disciplina, COUNT(PK_ProfessorSumario) Total 
         FROM {dbRegular}P_ProfessorSumario PS 
             JOIN {dbRegular}M_Turma T ON T.PK_Turma = PS.FK_Turma 
-            JOIN {dbProf}D_AnoLectivo AN on AN.Ano = T.AnoLectivo
+            JOIN {dbIdent}D_AnoLectivo AN on AN.Ano = T.AnoLectivo
         WHERE T.AnoLectivo = {anoLetivo} AND (PS.DataSumario >= AN.P3DataInicio AND PS.DataSumario <= AN.P3DataFim)
         GROUP BY FK_Turma, FK_OfertaTurno, FK_Disciplina) as PS 
     ON PS.FK_Disciplina = MC.FK_Disciplina and ps.FK_Turma = OC.FK_Turma and ps.FK_OfertaTurno = OT.PK_OfertaTurno";

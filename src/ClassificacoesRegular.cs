@@ -28,11 +28,11 @@ namespace selneLor
             if (csvEx != null)
             { csv.AddRange(csvEx); }
 
-            csvEx = Utils.GetCSV2(BdItem.BdAluno, GetSQLAvalicaoInternaFinal(anoLetivo));
+            csvEx = Utils.GetCSV2(BdItem.BdAluno, GetSQLAvaliacaoInternaFinal(anoLetivo));
             if (csvEx != null)
             { csv.AddRange(csvEx); }
 
-            csvEx = Utils.GetCSV2(BdItem.BdAluno, GetSQLAvalicaoFinal(anoLetivo));
+            csvEx = Utils.GetCSV2(BdItem.BdAluno, GetSQLAvaliacaoFinal(anoLetivo));
             if (csvEx != null)
             { csv.AddRange(csvEx); }
 
@@ -100,7 +100,7 @@ where t.AnoLectivo = " + anoLetivo + @" and ln.Nota" + pdoLiteral + @" is not nu
         }
 
 
-        private string GetSQLAvalicaoInternaFinal(int anoLetivo)
+        private string GetSQLAvaliacaoInternaFinal(int anoLetivo)
         {
             var sql = @"
 select 
@@ -143,7 +143,7 @@ where t.AnoLectivo = {0}";
             return string.Format(sql, anoLetivo);
         }
 
-        private string GetSQLAvalicaoFinal(int anoLetivo)
+        private string GetSQLAvaliacaoFinal(int anoLetivo)
         {
             var sql = @"
 select 

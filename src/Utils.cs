@@ -186,10 +186,10 @@ namespace selneLor
         {
             DateTime d = DateTime.Now;
 
-            return d.Year + xx(d.Month) + xx(d.Day) + xx(d.Hour) + xx(d.Minute) + xx(d.Second);
+            return d.Year + DoisDigitos(d.Month) + DoisDigitos(d.Day) + DoisDigitos(d.Hour) + DoisDigitos(d.Minute) + DoisDigitos(d.Second);
         }
 
-        private static String xx(int num){
+        private static String DoisDigitos(int num){
             if(num < 10){
                 return "0" + num.ToString();
             }
