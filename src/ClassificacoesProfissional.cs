@@ -126,9 +126,7 @@ where DataCartaCurso is not null AND AnoLectivoConclusao = {anoLetivo} ";
         private string RetornaAvaliacao(string CodAvaliacao, string DescricaoAvaliacao, DataRow dr)
         {
             ArrayList values = new ArrayList();
-            string campoAvaliacao;
-
-            campoAvaliacao = (DescricaoAvaliacao == "Nota Curso") ? "MediaCurso" : CodAvaliacao;
+            string campoAvaliacao = (DescricaoAvaliacao == "Nota Curso") ? "MediaCurso" : CodAvaliacao;
 
             values.Add("\"" + CodAvaliacao + "_" + dr.Try("PK_Habilitacao", 0).ToString() + "\"");
             values.Add("\"" + dr.Try<string>("FK_Aluno", "") + "\"");

@@ -16,9 +16,9 @@ namespace selneLor
             dbIdent = SQL.GetBdName(BdItem.BdIdent) + ".dbo.";
         }
 
-        public System.Collections.Generic.List<string> GetCSV(int anoLetivo)
+        public List<string> GetCSV(int anoLetivo)
         {
-            var csv = new System.Collections.Generic.List<string>();
+            var csv = new List<string>();
 
             var csvEx = Utils.GetCSV2(BdItem.BdAluno, GetSQLExames(anoLetivo));
             if (csvEx != null)

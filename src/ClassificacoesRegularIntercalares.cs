@@ -15,9 +15,9 @@ namespace selneLor
             dbIdent = SQL.GetBdName(BdItem.BdIdent) + ".dbo.";
         }
 
-        public System.Collections.Generic.List<string> GetCSV(int anoLetivo)
+        public List<string> GetCSV(int anoLetivo)
         {
-            var csv = new System.Collections.Generic.List<string>();
+            var csv = new List<string>();
 
             for (int i= 1; i < 4; i++)
             {

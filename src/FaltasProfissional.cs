@@ -27,8 +27,7 @@ namespace selneLor
                 {
                     int tipoFalta = 0;
                     int.TryParse(row["COD_TIPO_FALTA"].ToString(), out tipoFalta);
-                    string nomeTipoTalta = Utils.GetEnumDescription((TipoFaltas)tipoFalta);
-                    row["NOME_TIPO_FALTA"] = nomeTipoTalta;
+                    row["NOME_TIPO_FALTA"] = Utils.GetEnumDescription((TipoFaltas)tipoFalta);
 
                     int iTempo = 0;
                     int.TryParse(row["HORA_FALTA"].ToString(), out iTempo);

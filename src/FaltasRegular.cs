@@ -20,8 +20,7 @@ namespace selneLor
                 {
                     int tipoFalta = 0;
                     int.TryParse(row["COD_TIPO_FALTA"].ToString(), out tipoFalta);
-                    string nomeTipoTalta = Utils.GetEnumDescription((TipoFaltas)tipoFalta);
-                    row["NOME_TIPO_FALTA"] = nomeTipoTalta;
+                    row["NOME_TIPO_FALTA"] = Utils.GetEnumDescription((TipoFaltas)tipoFalta);
                 }
 
                 return Utils.CriaCSV2(dt, 0);

@@ -49,9 +49,8 @@ namespace selneLor
                 dDados.Columns["NOME_FORM_ACADEMICA_PROF"].ReadOnly = false;
                 dDados.Columns["NOME_FORM_ACADEMICA_PROF"].MaxLength = 100;
 
-                foreach (var item in dDados.Rows)
+                foreach (DataRow row in dDados.Rows)
                 {
-                    DataRow row = (DataRow)item;
                     object pkPessoal = row["PK_Pessoal"];
 
                     var habsPessoal = dadosHabilitacoes.Select("FK_Pessoal = " + pkPessoal);
@@ -71,8 +70,7 @@ namespace selneLor
                 dDados = SQL.Q(BdItem.MIG9, GetSQLDadosDocenteSemPessoal(), SQL.EmptyParam);
             }
 
-            var csv = Utils.CriaCSV(dDados, 1);
-            return csv;
+            return Utils.CriaCSV(dDados, 1);
         }
 
         private Tuple<string, string> CalculaHabilitacao(DataRow linhaPessoal, DataRow[] hab)
